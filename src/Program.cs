@@ -1,5 +1,6 @@
 using Melmedex.Artemis.Server.Hosting.Logging;
 using Unity.Microsoft.DependencyInjection;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 

@@ -33,7 +33,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using MQTTnet.AspNetCore;
-using MQTTnet.AspNetCore.Extensions;
 using NSwag.Generation.AspNetCore;
 using Unity;
 using Unity.Microsoft.DependencyInjection;
@@ -193,7 +192,7 @@ namespace Melmedex.Artemis.Server
             services.AddHostedMqttServer(mqttServer =>
                         mqttServer.WithDefaultCommunicationTimeout(TimeSpan.FromSeconds(30))
                             .WithMaxPendingMessagesPerClient(255)
-                            .WithPersistentSessions()
+                            .WithPersistentSessions(true)
                             .WithDefaultEndpoint())
                     .AddMqttWebSocketServerAdapter()
                     .AddMqttConnectionHandler();
@@ -247,7 +246,7 @@ namespace Melmedex.Artemis.Server
             if (env.IsDevelopment())
             {
                 app.UseDeveloperExceptionPage();
-                app.UseSwaggerUi3();
+                app.UseSwaggerUi();
             }
 
             // Routing must precede authorization and endpoints. The MQTT websocket is served at

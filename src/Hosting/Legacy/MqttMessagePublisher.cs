@@ -13,11 +13,11 @@ namespace Melmedex.Artemis.Server.Hosting.Legacy
 {
     /// <summary>
     /// Publishes updates through the MQTT broker and logs client connections and subscriptions by
-    /// registering itself as the broker's event handler.
+    /// subscribing to the broker's events.
     /// </summary>
-    internal class MqttMessagePublisher : IMessagePublisher, IMqttServerClientConnectedHandler, IMqttServerClientDisconnectedHandler, IMqttServerClientSubscribedTopicHandler, IMqttServerClientUnsubscribedTopicHandler
+    internal class MqttMessagePublisher : IMessagePublisher
     {
-        private readonly IMqttServer _server;
+        private readonly MqttServer _server;
         private readonly ILogger _logger;
 
         public MessagingEndpoint GetEndpoint(HttpContext context) =>
@@ -34,15 +34,15 @@ namespace Melmedex.Artemis.Server.Hosting.Legacy
             Converters = { ArtemisJsonInheritanceConverter.Instance }
         };
 
-        public MqttMessagePublisher(IMqttServer server, ILogger<MqttMessagePublisher> logger)
+        public MqttMessagePublisher(MqttServer server, ILogger<MqttMessagePublisher> logger)
         {
             _server = server;
-            // Each handler slot holds one object, so assigning here replaces any handler set
+            // Each event takes any number of handlers, so these are added beside any subscribed
             // earlier on the same server.
-            _server.ClientConnectedHandler = this;
-            _server.ClientDisconnectedHandler = this;
-            _server.ClientSubscribedTopicHandler = this;
-            _server.ClientUnsubscribedTopicHandler = this;
+            _server.ClientConnectedAsync += HandleClientConnectedAsync;
+            _server.ClientDisconnectedAsync += HandleClientDisconnectedAsync;
+            _server.ClientSubscribedTopicAsync += HandleClientSubscribedTopicAsync;
+            _server.ClientUnsubscribedTopicAsync += HandleClientUnsubscribedTopicAsync;
             _logger = logger;
         }
 
@@ -56,7 +56,7 @@ namespace Melmedex.Artemis.Server.Hosting.Legacy
                 .Build();
             // Blocks until the broker has accepted the message, so Publish returns only after
             // delivery is queued, and any failure surfaces here as an AggregateException.
-            _server.PublishAsync(message).Wait();
+            _server.InjectApplicationMessage(new InjectedMqttApplicationMessage(message)).Wait();
         }
 
         private string GetMqttAddress(HttpContext context)
@@ -73,25 +73,25 @@ namespace Melmedex.Artemis.Server.Hosting.Legacy
             return address;
         }
 
-        public Task HandleClientConnectedAsync(MqttServerClientConnectedEventArgs eventArgs)
+        public Task HandleClientConnectedAsync(ClientConnectedEventArgs eventArgs)
         {
             _logger.LogInformation("Client " + eventArgs.ClientId + " connected");
             return Task.CompletedTask;
         }
 
-        public Task HandleClientDisconnectedAsync(MqttServerClientDisconnectedEventArgs eventArgs)
+        public Task HandleClientDisconnectedAsync(ClientDisconnectedEventArgs eventArgs)
         {
             _logger.LogInformation("Client " + eventArgs.ClientId + " disconnected");
             return Task.CompletedTask;
         }
 
-        public Task HandleClientSubscribedTopicAsync(MqttServerClientSubscribedTopicEventArgs eventArgs)
+        public Task HandleClientSubscribedTopicAsync(ClientSubscribedTopicEventArgs eventArgs)
         {
             _logger.LogInformation($"Client {eventArgs.ClientId} subscribed to {eventArgs.TopicFilter}");
             return Task.CompletedTask;
         }
 
-        public Task HandleClientUnsubscribedTopicAsync(MqttServerClientUnsubscribedTopicEventArgs eventArgs)
+        public Task HandleClientUnsubscribedTopicAsync(ClientUnsubscribedTopicEventArgs eventArgs)
         {
             _logger.LogInformation("Client " + eventArgs.ClientId + " unsubscribed from " + eventArgs.TopicFilter);
             return Task.CompletedTask;
