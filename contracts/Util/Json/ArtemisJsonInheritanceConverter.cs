@@ -20,10 +20,10 @@ namespace Melmedex.Artemis.Data.Contracts.Util.Json
         }
 
         /// <inheritdoc />
-        protected override Type GetDiscriminatorType(JObject jObject, Type objectType, string discriminatorValue)
+        protected override Type GetDiscriminatorType(JObject jObject, Type objectType, string? discriminatorValue)
         {
             // Types recorded by DtoUtil.RegisterDtoKnownTypes win; others fall back to the base lookup.
-            return DtoUtil.KnownTypes.TryGetValue(discriminatorValue, out Type? type)
+            return DtoUtil.KnownTypes.TryGetValue(discriminatorValue ?? string.Empty, out Type? type)
                 ? type
                 : base.GetDiscriminatorType(jObject, objectType, discriminatorValue);
         }
