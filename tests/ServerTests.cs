@@ -36,16 +36,17 @@ namespace Melmedex.Artemis.Server.Tests
         public string DataPath { get; }
         public int Port { get; }
         public HttpClient Http { get; }
+        private readonly string _root;
 
         public ServerFixture()
         {
-            string root = Path.Combine(Path.GetTempPath(), "server-tests", Guid.NewGuid().ToString("N"));
-            DataPath = Path.Combine(root, "data");
+            _root = Path.Combine(Path.GetTempPath(), "server-tests", Guid.NewGuid().ToString("N"));
+            DataPath = Path.Combine(_root, "data");
             Host = Program.CreateHostBuilder(new[]
             {
                 "--urls", "http://127.0.0.1:0",
                 "--DirectoryService:DataPath=" + DataPath,
-                "--DirectoryService:TempPath=" + Path.Combine(root, "temp")
+                "--DirectoryService:TempPath=" + Path.Combine(_root, "temp")
             }).Build();
             Host.Start();
             string address = Host.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
@@ -58,6 +59,7 @@ namespace Melmedex.Artemis.Server.Tests
             Http.Dispose();
             Host.StopAsync().Wait();
             Host.Dispose();
+            Directory.Delete(_root, true);
         }
     }
 
