@@ -151,6 +151,9 @@ namespace Melmedex.Artemis.Server.Tests
                 .Select(f => Path.GetRelativePath(data, f).Replace('\\', '/')).OrderBy(f => f);
             Assert.Equal(new[] { "a/b/deep.txt", "top.txt" }, files);
             Assert.Equal("deep", File.ReadAllText(Path.Combine(data, "a", "b", "deep.txt")));
+
+            Assert.False((await _server.Http.PutAsync("api/system/project", new StringContent("not a zip"))).IsSuccessStatusCode);
+            Assert.Equal("top", File.ReadAllText(Path.Combine(data, "top.txt")));
         }
 
         [Fact]

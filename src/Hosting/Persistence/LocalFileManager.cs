@@ -211,11 +211,13 @@ namespace Melmedex.Artemis.Server.Hosting.Persistence
         /// <inheritdoc />
         public void Unarchive(Stream archiveStream)
         {
+            // The archive is opened first, so a stream that is no zip archive leaves the data as it is.
+            using var archive = new ZipArchive(archiveStream, ZipArchiveMode.Read, true);
+
             // 1. Cleanup old persisted directory
             Directory.Delete(RootPersistenceDirectory, true);
 
             // 2. Extract contents of archive to persisted directory directory
-            var archive = new ZipArchive(archiveStream);
             // Overwrite is on, but the folder was just deleted. project.ini is then removed,
             // because it only holds archive metadata.
             archive.ExtractToDirectory(RootPersistenceDirectory, true);
