@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Melmedex.Artemis.Server.Hosting.Logging;
 using Melmedex.Artemis.Server.Hosting.Persistence;
+using Melmedex.Artemis.Server.Util;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
@@ -27,6 +29,20 @@ namespace Melmedex.Artemis.Server.Tests
             new LocalFileManager(Options.Create(options), NullLogger<LocalFileManager>.Instance).Dispose();
 
             Assert.Equal(!deleteTempOnDispose, Directory.Exists(options.TempPath));
+        }
+
+        [Fact]
+        public void SubdirectoriesAreArchivedAtTheCallersLevel()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "server-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "a"));
+            File.WriteAllText(Path.Combine(root, "a", "deep.txt"), new string('x', 1000));
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                archive.CreateEntriesFromDirectory(root, null, CompressionLevel.NoCompression);
+            Directory.Delete(root, true);
+
+            Assert.Equal(1000, new ZipArchive(zip).GetEntry("a/deep.txt")!.CompressedLength);
         }
 
         [Fact]

@@ -30,8 +30,8 @@ namespace Melmedex.Artemis.Server.Util
 
             foreach (string dirPath in Directory.GetDirectories(path))
             {
-                // Recursion always uses Optimal, whatever level the caller passed in.
-                CreateEntriesFromDirectory(archive, dirPath, baseEntry + new DirectoryInfo(dirPath).Name + '/', CompressionLevel.Optimal);
+                // Subdirectories use the level the caller passed in.
+                CreateEntriesFromDirectory(archive, dirPath, baseEntry + new DirectoryInfo(dirPath).Name + '/', compressionLevel);
             }
         }
     }
