@@ -138,8 +138,8 @@ namespace Melmedex.Artemis.Server
                 }
                 catch (Exception ex)
                 {
-                    baseLogger.LogError(ex, "Exception when creating module provider " + t.FullName + 
-                                          ' ' + "from assembly " + t.Assembly.FullName);
+                    baseLogger.LogError(ex, "Exception when creating module provider " + t.FullName +
+                                          " from assembly " + t.Assembly.FullName);
                 }
             }
 
@@ -189,6 +189,8 @@ namespace Melmedex.Artemis.Server
             services.AddSingleton<IControllerActivator, ModuleControllerActivator>();
 
             // MQTT
+            // The server's default communication timeout is 30 seconds; it keeps at most 255
+            // pending messages per client and keeps sessions between reconnects.
             services.AddHostedMqttServer(mqttServer =>
                         mqttServer.WithDefaultCommunicationTimeout(TimeSpan.FromSeconds(30))
                             .WithMaxPendingMessagesPerClient(255)
@@ -226,8 +228,6 @@ namespace Melmedex.Artemis.Server
             // Duplicate this from our manager
             services.AddSingleton(new ModuleControllerActivator.Manager());
 
-            // The MQTT server above waits 30 seconds by default, keeps at most 255 pending
-            // messages per client and keeps sessions between reconnects.
             services.AddSingleton<IControllerResolver, LegacyControllerResolver>();
         }
 
