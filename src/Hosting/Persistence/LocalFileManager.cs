@@ -201,9 +201,9 @@ namespace Melmedex.Artemis.Server.Hosting.Persistence
                 // already at the root.
                 using (Stream entryStream = readmeEntry.Open())
                 {
-                    using var stream = new StreamWriter(entryStream);
-                    stream.WriteLine($"version={DtoUtil.DtoVersion}");
-                    stream.WriteLine($"lastModified={DateTime.Now.ToUniversalTime():u}");
+                    using var writer = new StreamWriter(entryStream);
+                    writer.WriteLine($"version={DtoUtil.DtoVersion}");
+                    writer.WriteLine($"lastModified={DateTime.Now.ToUniversalTime():u}");
                 }
             }
         }
