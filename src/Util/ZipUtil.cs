@@ -12,7 +12,7 @@ namespace Melmedex.Artemis.Server.Util
         /// Adds all of the files and directories in the directory to the archive.
         /// </summary>
         /// <param name="archive">Archive to put the files in to</param>
-        /// <param name="path">The directory to atd to the archive</param>
+        /// <param name="path">The directory to add to the archive</param>
         /// <param name="baseEntry">Entry to put the directory into</param>
         /// <param name="compressionLevel">Compression level to use</param>
         public static void CreateEntriesFromDirectory(this ZipArchive archive, string path, string? baseEntry = null, CompressionLevel compressionLevel = CompressionLevel.Optimal)

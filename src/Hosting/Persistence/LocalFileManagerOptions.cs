@@ -16,7 +16,7 @@ namespace Melmedex.Artemis.Server.Hosting.Persistence
         public string? TempPath { get; set; }
         
         /// <summary>
-        /// A path ot ARTEMIS's working directory.
+        /// A path to ARTEMIS's working directory.
         /// </summary>
         public string? DataPath { get; set; }
 
